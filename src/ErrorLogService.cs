@@ -37,31 +37,31 @@ namespace CyvoLio
                     // from null.
                     var tmp_error = _error.Elements("ErrorLog").Select(item_single => new
                     {
-                        version = item_single.Element((XName)"version").Value
+                        version = item_single.Element("version").Value
                         ,
-                        licens_name = item_single.Element((XName)"licens_name").Value
+                        licens_name = item_single.Element("licens_name").Value
                         ,
-                        licens_key = item_single.Element((XName)"licens_key").Value
+                        licens_key = item_single.Element("licens_key").Value
                         ,
-                        computer = item_single.Element((XName)"computer").Value
+                        computer = item_single.Element("computer").Value
                             ,
-                        user_name = item_single.Element((XName)"user_name").Value
+                        user_name = item_single.Element("user_name").Value
                         ,
-                        user_id = item_single.Element((XName)"user_id").Value
+                        user_id = item_single.Element("user_id").Value
                         ,
-                        accounting_name = item_single.Element((XName)"accounting_name").Value
+                        accounting_name = item_single.Element("accounting_name").Value
                         ,
-                        accounting_id = item_single.Element((XName)"accounting_id").Value
+                        accounting_id = item_single.Element("accounting_id").Value
                         ,
-                        database_name = item_single.Element((XName)"database_name").Value
+                        database_name = item_single.Element("database_name").Value
                         ,
-                        text = item_single.Element((XName)"text").Value
+                        text = item_single.Element("text").Value
                         ,
-                        error_location = item_single.Element((XName)"error_location").Value
+                        error_location = item_single.Element("error_location").Value
                         ,
-                        error_message = item_single.Element((XName)"error_message").Value
+                        error_message = item_single.Element("error_message").Value
                         ,
-                        error_datetime = item_single.Element((XName)"error_datetime").Value
+                        error_datetime = item_single.Element("error_datetime").Value
 
                 }
                            ).FirstOrDefault();
